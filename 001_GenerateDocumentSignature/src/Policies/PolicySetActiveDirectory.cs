@@ -1,0 +1,9 @@
+namespace GenerateDocumentSignature.Policies
+{
+    /// <summary>
+    /// Notes: Currently Unused
+    /// </summary>
+    class PolicySetActiveDirectory
+    {
+    }
+}
