@@ -1,8 +1,31 @@
 using System.Runtime.InteropServices;
 using System.IO;
 
-namespace GenerateDocumentSignature.GUI
+namespace UtilsLibrary.GUI
 {
+    /// <summary>
+    /// The shell's SHELLEXECUTEINFO structure, as ShellExecuteEx reads it.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public struct ShellExecuteInfo
+    {
+        public int Size;
+        public uint Mask;
+        public System.IntPtr Window;
+        public string Verb;
+        public string File;
+        public string Parameters;
+        public string Directory;
+        public uint Show;
+        public System.IntPtr InstApp;
+        public System.IntPtr IDList;
+        public string Class;
+        public System.IntPtr ClassKey;
+        public uint HotKey;
+        public System.IntPtr Icon;
+        public System.IntPtr Process;
+    }
+
     /// <summary>
     /// Wraps the shell's "Open with" chooser so the user can pick which program opens a file.
     /// </summary>
