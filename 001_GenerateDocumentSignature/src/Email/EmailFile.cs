@@ -138,7 +138,7 @@ namespace GenerateDocumentSignature.Email
 
                 if (mailToString == null)
                 {
-                    MSLogger.WriteError("AnySign", "There was an error opening the email client. " + EmailFile.lastError);
+                    MSLogger.WriteError("AnySign", "There was an error opening the email client. " + EmailFile.lastError, null);
                     // lastError may hold the message from an earlier failed call if it was never
                     // cleared.
                     return "There was an error opening the email client. " + EmailFile.lastError + "\r\nEmail has not been sent.\r\nPlease send manually.";

@@ -33,7 +33,7 @@ namespace UtilsLibrary.Utils
             filename = "~" + number + ".tmp";
 
             if (fullPathname)
-                filename = Application.StartupPath + "\\" + filename;
+                filename = Path.Combine(Application.StartupPath, filename);
 
             return filename;
         }

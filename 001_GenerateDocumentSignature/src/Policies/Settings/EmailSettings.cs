@@ -1,13 +1,9 @@
 using System.Web;
 using System.Security.Policy;
 using System.Windows.Forms;
-using GenerateDocumentSignature.XadesBase;
 using GenerateDocumentSignature.Policies.Settings;
-using GenerateDocumentSignature.Providers;
-using PictureBoxLibrary;
 using UtilsLibrary;
 using UtilsLibrary.GUI;
-using GenerateDocumentSignature.PolicyGenerators;
 using LicenseTool;
 
 namespace GenerateDocumentSignature.Policies.Settings
