@@ -72,10 +72,18 @@ namespace CAPICOM
             signers = new List<Signer>();
             SignedCms cms = new SignedCms(contentInfo(), detached);
             cms.Decode(Convert.FromBase64String(signedMessage));
-            cms.CheckSignature(flag == CAPICOM_SIGNED_DATA_VERIFY_FLAG.CAPICOM_VERIFY_SIGNATURE_ONLY);
+            cms.CheckSignature(true);
 
             foreach (SignerInfo info in cms.SignerInfos)
             {
+                if (flag == CAPICOM_SIGNED_DATA_VERIFY_FLAG.CAPICOM_VERIFY_SIGNATURE_AND_CERTIFICATE)
+                {
+                    X509Chain chain = new X509Chain();
+                    chain.ChainPolicy.RevocationMode = X509RevocationMode.NoCheck;
+                    if (!chain.Build(info.Certificate))
+                        throw new CryptographicException("The signer's certificate does not chain to a trusted root.");
+                }
+
                 Signer signer = new Signer();
                 signer.Certificate = new Certificate(info.Certificate);
                 signers.Add(signer);

@@ -5,7 +5,7 @@ namespace GenerateDocumentSignature.Policies.Settings
     /// </summary>
     public class ImageSettings : SettingsBase
     {
-        private const string BLANK_IMAGE = "iVBORw0KGgoAAAANSUhEUgAAAHgAAAAoCAMAAAACNM4XAAAAA1BMVEX///+nxBvIAAAAHElEQVRYw+3BAQ0AAADCoPdPbQ43oAAAAADg3wAS6AABpoziywAAAABJRU5ErkJggg==";
+        private const string BLANK_IMAGE = "iVBORw0KGgoAAAANSUhEUgAAAHgAAAAoCAYAAAA16j4lAAAAeElEQVR42u3RAQkAIBDAQLV/5zeFCOMuwWB7ZmaRdX4H8JbBcQbHGRxncJzBcQbHGRxncJzBcQbHGRxncJzBcQbHGRxncJzBcQbHGRxncJzBcQbHGRxncJzBcQbHGRxncJzBcQbHGRxncJzBcQbHGRxncJzBcQbHXYULBEyn22xuAAAAAElFTkSuQmCC";
 
         private string base64ImageData = BLANK_IMAGE;
         private string extension = ".png";
