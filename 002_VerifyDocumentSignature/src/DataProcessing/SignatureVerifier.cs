@@ -394,7 +394,7 @@ namespace VerifyDocumentSignature.DataProcessing
                     catch (Exception ex)
                     {
                         MSLogger.WriteError("AnySign Verifier", "Error verifying signature", ex);
-                        vrs[0] = new VerifyResult();
+                        vrs = new VerifyResult[] { new VerifyResult() };
                         vrs[0].SignatureMsg = "There was an error verifying the signature.\r\nFile may have been altered or data is corrupt.  " + ex.Message;                        
                     }
                     finally

@@ -255,6 +255,7 @@ namespace VerifyDocumentSignature.GUI
         {
             // Set first, so that the logging done during verification follows the setting.
             MSLogger.ENABLE_LOGGING = VerifyDocumentSignature.Properties.Settings.Default.EnableLogging;
+            setHoverBalloons();
 
             /* Firstly we centre this form */
             int originY, originHeight, newY;
@@ -335,7 +336,7 @@ namespace VerifyDocumentSignature.GUI
         {
             try
             {
-                String appPath = Application.StartupPath + "\\AnySign.exe";
+                String appPath = Path.Combine(Application.StartupPath, "AnySign.exe");
                 // The path is quoted so a path with spaces reaches AnySign as one argument.
                 String filename = "\"" + m_filename + "\"";
                 System.Diagnostics.Process.Start(appPath, filename);
