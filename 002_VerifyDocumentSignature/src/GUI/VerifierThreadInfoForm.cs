@@ -24,6 +24,8 @@ namespace VerifyDocumentSignature.GUI
             this.ShowInTaskbar = false;
             this.StartPosition = FormStartPosition.Manual;
             this.Text = "Teltalin AnySign Verifier";
+            // The handle exists before ShowDialog, so an early Close can Invoke KillMe on this thread
+            this.CreateHandle();
         }
 
         public string Message
