@@ -1,15 +1,19 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using GenerateDocumentSignature.Email;
+using GenerateDocumentSignature.GUI.Options;
 using GenerateDocumentSignature.Policies;
 using GenerateDocumentSignature.Policies.Settings;
 using Microsoft.Win32;
 using UtilsLibrary.DataProcessing;
+using UtilsLibrary.GUI;
 using UtilsLibrary.Utils;
 using Xunit;
 using AnySignGenerator = GenerateDocumentSignature.DataProcessing.SignatureGenerator;
@@ -53,6 +57,12 @@ namespace Security.Tests
             Assert.Equal("Minutes, 3 May.", Encoding.ASCII.GetString(Convert.FromBase64String(data.Content)));
             Assert.Equal(new ImageSettings().Base64ImageData, data.ImageData);
             Assert.Equal(".png", data.ImageExtension);
+
+            File.WriteAllText(file, "Approved");
+            kas = new AnySignGenerator().Sign(file, SignerPolicy(cert, ApprovalSettings.I_HAVE_READ));
+            sigObject = UtilsLibraryTests.Deserialize<SignatureObject>(Compression.DeCompress(kas));
+            data = UtilsLibraryTests.Deserialize<SigContentDataObject>(Convert.FromBase64String(sigObject.Content));
+            Assert.Equal("Approved", Encoding.ASCII.GetString(Convert.FromBase64String(data.Content)));
             File.Delete(file);
         }
 
@@ -122,6 +132,41 @@ namespace Security.Tests
             PolicySetRegistry reloaded = new PolicySetRegistry();
             Assert.Equal(1, reloaded.Count);
             Assert.Null(reloaded.GetPolicyByName("Contracts"));
+            Assert.Null(reloaded.GetPolicyByID(added.ID));
+
+            Policy unsaved = new Policy();
+            unsaved.Name = "Unsaved";
+            reloaded.AddPolicy(unsaved);
+            Registry.LocalMachine.DeleteSubKeyTree(POLICIES + @"\" + unsaved.ID);
+            reloaded.DeletePolicy(unsaved);
+            Assert.Equal(1, reloaded.Count);
+        }
+
+        private class UnsavablePolicySet : PolicySet
+        {
+            public override void SavePolicy(Policy p)
+            {
+                throw new IOException("The disk is full.");
+            }
+        }
+
+        [Fact]
+        public void PolicyStaysChangedWhenItsSaveFailsAndTheUserStops()
+        {
+            Policy p = new Policy();
+            p.Changed = true;
+            System.Windows.Forms.Timer answerNo = new System.Windows.Forms.Timer();
+            answerNo.Interval = 200;
+            answerNo.Tick += (s, e) =>
+            {
+                foreach (ResultForm form in Application.OpenForms.OfType<ResultForm>().ToList())
+                    form.DialogResult = DialogResult.No;
+            };
+            answerNo.Start();
+
+            Assert.False(new UnsavablePolicySet().checkPolicyChanged(p, false));
+            answerNo.Stop();
+            Assert.True(p.Changed);
         }
 
         [Fact]
@@ -206,6 +251,24 @@ namespace Security.Tests
             Assert.Null(mail.ConfigError);
             server.MailServerRequiresAuthentication = true;
             Assert.Contains("no username", mail.ConfigError);
+        }
+    }
+
+    public class EmailOptionsFormTests
+    {
+        [Fact]
+        public void CancelKeepsTheSendMode()
+        {
+            EmailSettings mail = new EmailSettings();
+            mail.DontSendJustOpenClient = false;
+            EmailOptionsForm form = new EmailOptionsForm();
+            form.PolicyData = mail;
+            form.Show();
+
+            ((RadioButton)typeof(EmailOptionsForm).GetField("dontSendRadioButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Checked = true;
+            ((Button)typeof(EmailOptionsForm).GetField("cancelButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).PerformClick();
+
+            Assert.False(mail.DontSendJustOpenClient);
         }
     }
 

@@ -31,9 +31,10 @@ namespace GenerateDocumentSignature.DataProcessing
             // Set object fields
             content.AppprovalString = p.ApprovalSettings.ApprovalMessage;
 
-            // Load in file to sign and convert to base64string for storage
+            // Load in file to sign and convert to base64string for storage. The verifier decodes
+            // it, so even a file that already reads as base64 is encoded.
             byte[] rawData = FileUtils.ReadFileToByteArray(filename);
-            string base64Data = FileUtils.GetDataAsBase64String(rawData);
+            string base64Data = Convert.ToBase64String(rawData);
             content.Content = base64Data;
 
             // Use the policy's image data

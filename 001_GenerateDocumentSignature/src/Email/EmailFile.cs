@@ -72,13 +72,13 @@ namespace GenerateDocumentSignature.Email
                 }
                 if (settings.CCRecipients != null && settings.CCRecipients.Length > 0)
                 {
-                    buffer += "?cc=" + (settings.CCRecipients);
+                    buffer += "?cc=" + cleanMessage(settings.CCRecipients);
                 }
                 if (settings.Subject != null && settings.Subject.Length > 0)
                 {
                     // Uses '&' if a cc part has already started the query, and '?' otherwise, so
                     // that only one '?' separates the address from the parameters.
-                    buffer += (buffer.Contains("?") ? "&" : "?") + "subject=" + (settings.Subject);
+                    buffer += (buffer.Contains("?") ? "&" : "?") + "subject=" + cleanMessage(settings.Subject);
                 }
                 String bodyText = settings.Message;
                 bodyText = cleanMessage(bodyText);

@@ -28,8 +28,8 @@ namespace GenerateDocumentSignature.Policies
         {
             if (p.Changed)
             {
-                // Changed is cleared before saving, so a declined or failed save does not prompt
-                // again on the next call.
+                // Changed is cleared before saving, so a declined save, or a failed one that the
+                // user continues past, does not prompt again on the next call.
                 p.Changed = false;
                 // Without prompting, a changed policy is always saved.
                 bool doSave = true;
@@ -50,7 +50,10 @@ namespace GenerateDocumentSignature.Policies
                         UtilsLibrary.GUI.ResultForm.ShowDialog(UtilsLibrary.GUI.ResultFormType.Error, "Error Saving", "There was an error while saving the policy.  " + ex.Message, true, false);
                         bool ok = UtilsLibrary.GUI.ResultForm.ShowDialog(UtilsLibrary.GUI.ResultFormType.YesNo, "Error Saving", "The current policy has not been saved.  Do you wish to continue anyway?", false, true, GenerateDocumentSignature.Properties.Settings.Default.PanelColour);
                         if (!ok)
+                        {
+                            p.Changed = true;
                             return false;
+                        }
                     }
                 }
             }
@@ -118,12 +121,14 @@ namespace GenerateDocumentSignature.Policies
 
         }
         /// <summary>
-        /// This indexes the list by position, not by the ID field; IDs start at 1, so position and
-        /// ID differ.
+        /// Null means no policy has this ID.
         /// </summary>
         public Policy GetPolicyByID(int id)
         {
-            return (Policy)policies[id];
+            foreach (Policy pol in policies)
+                if (pol.ID == id)
+                    return pol;
+            return null;
         }
 
         /// <summary>

@@ -153,10 +153,8 @@ namespace GenerateDocumentSignature.Policies
                     return;
                 }
 
-                // DeleteSubKeyTree throws ArgumentException when the subkey does not exist, for
-                // example for a policy never saved. By then the policy has already left the
-                // in-memory list.
-                policiesKey.DeleteSubKeyTree(p.ID.ToString());
+                // A policy never saved has no subkey, which is not an error here.
+                policiesKey.DeleteSubKeyTree(p.ID.ToString(), false);
             }
         }
 
@@ -227,11 +225,6 @@ namespace GenerateDocumentSignature.Policies
 
                     // PolicySettings
                     var p = new Policy {ID = int.Parse(id)};
-                    if (currentPolicy == p.ID)
-                    {
-                        foundCurrentPolicy = true;
-
-                    }
                     // A subkey with no Name value is skipped. It is not added to the list and does
                     // not raise nextId.
                     var os = (string) policyKey.GetValue(NAME);
@@ -421,6 +414,12 @@ namespace GenerateDocumentSignature.Policies
 
                     // add it
                     policies.Add(p);
+                    // Only a policy that made it into the list counts as the current one.
+                    if (currentPolicy == p.ID)
+                    {
+                        foundCurrentPolicy = true;
+
+                    }
 
                     // nextId ends one above the highest loaded ID. For example, subkeys 0, 3 and 7
                     // give nextId 8.

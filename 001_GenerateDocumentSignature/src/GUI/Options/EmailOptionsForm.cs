@@ -86,8 +86,8 @@ namespace GenerateDocumentSignature.GUI.Options
         }
 
         /// <summary>
-        /// True while Load copies settings into the controls, so the radio handlers don't write
-        /// back or toggle the button mid-setup.
+        /// True while Load copies settings into the controls, so the radio handlers don't toggle
+        /// the button mid-setup.
         /// </summary>
         private bool settingUp = false;
 
@@ -135,14 +135,14 @@ namespace GenerateDocumentSignature.GUI.Options
 
         /// <summary>
         /// Both radios raise CheckedChanged on every switch, one unchecking and one checking. Each
-        /// handler reads sendViaServerRadioButton, so the result is the same whichever fires.
+        /// handler reads sendViaServerRadioButton, so the result is the same whichever fires. The
+        /// send mode itself is written only by OK, so Cancel discards a switch.
         /// </summary>
         private void sendViaServerRadioButton_CheckedChanged(object sender, EventArgs e)
         {
             if (!settingUp)
             {
                 changeMailServerSettingsButton.Enabled = sendViaServerRadioButton.Checked;
-                settings.DontSendJustOpenClient = !sendViaServerRadioButton.Checked;
             }
         }
 
@@ -151,7 +151,6 @@ namespace GenerateDocumentSignature.GUI.Options
             if (!settingUp)
             {
                 changeMailServerSettingsButton.Enabled = sendViaServerRadioButton.Checked;
-                settings.DontSendJustOpenClient = !sendViaServerRadioButton.Checked;
             }
         }
 
