@@ -1,10 +1,13 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Text;
+using System.Threading;
 using System.Xml.Serialization;
 using GenerateDocumentSignature.Policies.Settings;
 using UtilsLibrary.DataProcessing;
 using VerifyDocumentSignature.DataProcessing;
+using VerifyDocumentSignature.GUI;
 using Xunit;
 using AnySignGenerator = GenerateDocumentSignature.DataProcessing.SignatureGenerator;
 
@@ -75,9 +78,10 @@ namespace Security.Tests
             MemoryStream altered = new MemoryStream();
             new XmlSerializer(typeof(SignatureObject)).Serialize(altered, sigObject);
 
-            SignerInformation signer = verify(Compression.CompressData(altered.ToArray())).getSignerInformation(0);
+            SignatureVerifier verifier = new SignatureVerifier();
 
-            Assert.StartsWith("There was an error verifying the signature.", signer.VerificationResults[0].SignatureMsg);
+            Assert.False(verifier.Verify(Compression.CompressData(altered.ToArray())));
+            Assert.StartsWith("There was an error verifying the signature.", verifier.getSignerInformation(0).VerificationResults[0].SignatureMsg);
         }
 
         [Fact]
@@ -103,6 +107,23 @@ namespace Security.Tests
 
             Assert.All(trusted, result => Assert.True(result.OK));
             Assert.StartsWith("The certifiate path terminated in an Untrusted Root!", untrusted[1].PathMsg);
+        }
+    }
+
+    public class VerifierWaitInfoDialogTests
+    {
+        [Fact]
+        public void WaitDialogClosedRightAfterItOpensIsGone()
+        {
+            VerifierWaitInfoDialog dialog = new VerifierWaitInfoDialog(null);
+            dialog.ShowDialog("Verifying Signatures", "Verifying signatures over file.");
+            dialog.Close();
+            Thread.Sleep(1000);
+
+            VerifierThreadInfoForm left = (VerifierThreadInfoForm)typeof(VerifierWaitInfoDialog).GetField("m_infoForm", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            if (left != null)
+                left.Invoke(new EventHandler(left.KillMe));
+            Assert.Null(left);
         }
     }
 }

@@ -118,6 +118,8 @@ namespace VerifyDocumentSignature.DataProcessing
 
 		        foreach (X509ChainStatus chainError in chainErrors)
 	            {
+                    string pathMsg = vrs[cnt].PathMsg;
+                    string revocationMsg = vrs[cnt].RevocationMsg;
                     switch (chainError.Status)
                     {
                         case X509ChainStatusFlags.CtlNotSignatureValid:
@@ -240,6 +242,12 @@ namespace VerifyDocumentSignature.DataProcessing
                             vrs[cnt].RevocationMsg = "Undefined revocation error.  There is a risk that this certificate has been revoked.";
                             break;
 	                }
+                    // A certificate can have several statuses. A later one erases neither a path
+                    // error nor a revocation finding that an earlier one gave.
+                    if (vrs[cnt].PathMsg == null)
+                        vrs[cnt].PathMsg = pathMsg;
+                    if (revocationMsg != null && !revocationMsg.StartsWith("No revocation"))
+                        vrs[cnt].RevocationMsg = revocationMsg;
                 }
 
                 cnt++;
@@ -396,6 +404,8 @@ namespace VerifyDocumentSignature.DataProcessing
                         MSLogger.WriteError("AnySign Verifier", "Error verifying signature", ex);
                         vrs = new VerifyResult[] { new VerifyResult() };
                         vrs[0].SignatureMsg = "There was an error verifying the signature.\r\nFile may have been altered or data is corrupt.  " + ex.Message;                        
+                        // The finally still records this signer before the file is reported invalid
+                        return false;
                     }
                     finally
                     {

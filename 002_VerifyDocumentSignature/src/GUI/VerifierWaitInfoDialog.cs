@@ -71,6 +71,8 @@ namespace VerifyDocumentSignature.GUI {
 				m_title = title;
 				m_message = message;
 				System.Threading.Thread t = new System.Threading.Thread(new System.Threading.ThreadStart(VerifierWaitInfoDialog.dialogThreadRunner));
+				// Set here as well, so a Close that comes before the thread runs still waits for the form
+				starting = true;
 				t.Start();
 			}
 			catch (Exception ex) 
@@ -84,10 +86,9 @@ namespace VerifyDocumentSignature.GUI {
 			// implemented a simple wait mechanism due to the fact that the show dialog 
 			// method creates the actual form object being referred to, and it may not have
 			// been created yet in the current thread and a call to Close would throw a NullReferenceException
-			int tries = 10;
-			// This waits at most 10 passes of 5 ms, about 50 ms, for the form to appear; when
-			// starting is false it does nothing.
-			for(int j=0;(starting && (j < tries));j++) 
+			// This waits in passes of 5 ms for as long as the dialog thread runs, so the form is
+			// closed however long it takes to appear; when starting is false it does nothing.
+			while(starting) 
 			{
 				if(m_infoForm != null) 
 				{

@@ -299,6 +299,7 @@ namespace VerifyDocumentSignature.GUI
                 isf.SignerInfo = si;
                 isf.OriginalFile = m_originalFileSigned;
                 isf.ShowDialog();
+                isf.Dispose();
             }
             catch (Exception had_error)
             {
@@ -393,7 +394,11 @@ namespace VerifyDocumentSignature.GUI
 
                 // GDI+ needs the stream to stay open for as long as the bitmap is used.
                 Bitmap bitmap = new Bitmap(new MemoryStream(imagebuffer));
+                // The bitmap of the previous hover is released once this one replaces it
+                Image previous = imageHoverDlg.DisplayImage;
                 imageHoverDlg.DisplayImage = bitmap;
+                if (previous != null)
+                    previous.Dispose();
 
                 imageHoverDlg.Show();
             }
