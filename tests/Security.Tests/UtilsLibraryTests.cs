@@ -61,6 +61,7 @@ namespace Security.Tests
             Assert.True(found.HasPrivateKey());
             Assert.Null(CertUtils.GetCert(CertUtils.CURRENT_USER_STORE, name.Issuer, "00", name.Subject));
             Assert.Null(CertUtils.GetCertsFromStoreName("NoSuchStore"));
+            Assert.Null(CertUtils.GetCert("NoSuchStore", name.Issuer, name.Serial, name.Subject));
         }
 
         [Fact]

@@ -93,9 +93,11 @@ namespace UtilsLibrary.Image
 
                 m_imageFilename = FileUtils.GetTmpFilename(true) + extension;
 
-                // SaveDataAsBinary reports failure by returning a message rather than throwing, so
-                // a failed write still returns the filename.
-                FileUtils.SaveDataAsBinary(imageBytes, m_imageFilename);
+                // SaveDataAsBinary reports failure by returning a message rather than throwing; it
+                // is thrown here so the catch logs it and returns null.
+                string error = FileUtils.SaveDataAsBinary(imageBytes, m_imageFilename);
+                if (error != null)
+                    throw new IOException(error);
 
                 return m_imageFilename;
             }

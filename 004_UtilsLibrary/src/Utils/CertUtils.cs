@@ -101,11 +101,13 @@ namespace UtilsLibrary.Utils
 
         /// <summary>
         /// All three of subject, serial number and issuer must match exactly; the first match is
-        /// returned. If the store lookup returned null, the foreach throws NullReferenceException.
+        /// returned. Null means no match, or a store that is unknown or could not be read.
         /// </summary>
         public static Certificate GetCert(String storeName, String issuer, String serialNumber, String subject)
         {
             Certificate[] certs = GetCertsFromStoreName(storeName);
+            if (certs == null)
+                return null;
             
             foreach (Certificate cert in certs)
             {

@@ -19,15 +19,16 @@ namespace UtilsLibrary.Utils
 
         #region Methods
 
+        private static Random random = new Random();
+
         /// <summary>
         /// Returns a random temporary filename, optionally within the application directory
         /// </summary>
         public static string GetTmpFilename(bool fullPathname)
         {
-            // A new Random is seeded from the clock, so two calls close together can return the
-            // same name; the later File.Copy would then fail because the target already exists.
+            // One Random serves every call: new ones seeded from the clock close together would
+            // return the same name, and the later File.Copy would fail on the existing target.
             string filename = null;
-            Random random = new Random();
             int number = random.Next();
 
             filename = "~" + number + ".tmp";
@@ -325,11 +326,12 @@ namespace UtilsLibrary.Utils
         }
 
         /// <summary>
-        /// If the data is base64 the headers and footers are removed and the data decoded
+        /// If the data is base64 the headers and footers are removed and the data decoded. The
+        /// check looks at the data without them, as the decoder rejects their '-'.
         /// </summary>
         public static byte[] CleanData(byte[] fileData)
         {
-            if (DataIsBase64(fileData))
+            if (DataIsBase64(StripOffRequestHeadersAndFooters(fileData)))
             {
                 string str = Encoding.ASCII.GetString(fileData);
                 str = StripOffRequestHeadersAndFooters(str);
