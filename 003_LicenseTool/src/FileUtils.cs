@@ -98,16 +98,18 @@ namespace LicenseTool
 
 		public static string GetDataAsBase64String(byte[] fileData)
 		{
-			// Data that already looks like Base64 is passed through as text rather than encoded a
-			// second time.
+			// Data that already is Base64 is passed through as text rather than encoded a second
+			// time. Text made only of Base64 characters that does not decode is encoded.
 			if(DataIsBase64(fileData))
 			{
-				return Encoding.ASCII.GetString(fileData);
+				try
+				{
+					Convert.FromBase64String(Encoding.ASCII.GetString(fileData));
+					return Encoding.ASCII.GetString(fileData);
+				}
+				catch(FormatException) {}
 			}
-			else
-			{
-				return Convert.ToBase64String(fileData);
-			}
+			return Convert.ToBase64String(fileData);
 		}
 
 		public static byte[] GetStringAsByteArray(string str) // convert string into a byte array of ASCII encoded bytes
