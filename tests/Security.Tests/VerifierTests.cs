@@ -82,6 +82,13 @@ namespace Security.Tests
 
             Assert.False(verifier.Verify(Compression.CompressData(altered.ToArray())));
             Assert.StartsWith("There was an error verifying the signature.", verifier.getSignerInformation(0).VerificationResults[0].SignatureMsg);
+
+            string alteredFile = Path.GetTempFileName();
+            File.WriteAllBytes(alteredFile, Compression.CompressData(altered.ToArray()));
+            verifier = new SignatureVerifier();
+            Assert.False(verifier.Verify(File.ReadAllBytes(signFile(alteredFile, ApprovalSettings.I_HAVE_READ))));
+            Assert.Null(verifier.getSignerInformation(0).VerificationResults[0].SignatureMsg);
+            Assert.StartsWith("There was an error verifying the signature.", verifier.getSignerInformation(1).VerificationResults[0].SignatureMsg);
         }
 
         [Fact]
