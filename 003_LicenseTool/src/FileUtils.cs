@@ -102,10 +102,11 @@ namespace LicenseTool
 			// time. Text made only of Base64 characters that does not decode is encoded.
 			if(DataIsBase64(fileData))
 			{
+				string text = Encoding.ASCII.GetString(fileData);
 				try
 				{
-					Convert.FromBase64String(Encoding.ASCII.GetString(fileData));
-					return Encoding.ASCII.GetString(fileData);
+					Convert.FromBase64String(text);
+					return text;
 				}
 				catch(FormatException) {}
 			}
