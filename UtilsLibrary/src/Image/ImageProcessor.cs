@@ -126,7 +126,7 @@ namespace UtilsLibrary.Image
                 // rejected.
                 if (fileInfo.Length > LARGEST_RECOMMENDED_FILESIZE)
                 {
-                    if (!GUI.ResultForm.ShowDialog(3, "Large Image", "You have selected an image that is large and may slow down processing and produce large signature files.  Are you sure you want to use this image?", false, true, panelColour))
+                    if (!GUI.ResultForm.ShowDialog(GUI.ResultFormType.YesNo, "Large Image", "You have selected an image that is large and may slow down processing and produce large signature files.  Are you sure you want to use this image?", false, true, panelColour))
                         return null;
                 }
 

@@ -306,7 +306,7 @@ namespace VerifyDocumentSignature.GUI
                 
            
                 MSLogger.WriteError("AnySign Verifier", "There was an error while trying to display the individual signature form", had_error);
-                ResultForm.ShowDialog(0, "Individual Signature Display Error", "There was an error while attempting to display the individual signature details.", true, false, VerifyDocumentSignature.Properties.Settings.Default.PanelColour);
+                ResultForm.ShowDialog(ResultForm.ERROR, "Individual Signature Display Error", "There was an error while attempting to display the individual signature details.", true, false, VerifyDocumentSignature.Properties.Settings.Default.PanelColour);
             }
         }
 
@@ -346,7 +346,7 @@ namespace VerifyDocumentSignature.GUI
             }
             catch (Exception)
             {
-                ResultForm.ShowDialog(0, "AnySign not installed", "Teltalin AnySign is required in order to sign documents but is not installed on this system.\r\nPlease goto http://www.teltalin.example for purchase details", true, false, VerifyDocumentSignature.Properties.Settings.Default.PanelColour);
+                ResultForm.ShowDialog(ResultForm.ERROR, "AnySign not installed", "Teltalin AnySign is required in order to sign documents but is not installed on this system.\r\nPlease goto http://www.teltalin.example for purchase details", true, false, VerifyDocumentSignature.Properties.Settings.Default.PanelColour);
             }
         }
 
