@@ -19,14 +19,7 @@ namespace CAPICOM
         }
     }
 
-    public interface ISignedData
-    {
-        string Content { get; set; }
-        string Sign(Signer signer, bool detached, CAPICOM_ENCODING_TYPE encoding);
-        void Verify(string signedMessage, bool detached, CAPICOM_SIGNED_DATA_VERIFY_FLAG flag);
-    }
-
-    public class SignedData : ISignedData
+    public class SignedData
     {
         private string content;
         private List<Signer> signers = new List<Signer>();

@@ -138,7 +138,7 @@ namespace GenerateDocumentSignature.DataProcessing
             Signer signer = new Signer();
             // The certificate is looked up in the policy's store by issuer, serial number and
             // subject.
-            signer.Certificate = (Certificate)CertUtils.GetCert(p.IDSettings.Store, p.IDSettings.Issuer, p.IDSettings.SerialNumber, p.IDSettings.Subject);
+            signer.Certificate = CertUtils.GetCert(p.IDSettings.Store, p.IDSettings.Issuer, p.IDSettings.SerialNumber, p.IDSettings.Subject);
 
             // Generate content for signature file
             SignedData data = new SignedData();

@@ -170,7 +170,7 @@ namespace GenerateDocumentSignature.Policies
         public IEnumerator GetEnumerator()
         {
             Reset();
-            return (IEnumerator)this;
+            return this;
         }
         private int enumeratorPosition = -1;
         public bool MoveNext()

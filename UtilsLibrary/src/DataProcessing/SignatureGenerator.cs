@@ -144,7 +144,7 @@ namespace UtilsLibrary.DataProcessing
                         
             // Detached signature: true means the content is not embedded, so the content is stored
             // separately in the signature object below.
-            String binSig = ((ISignedData)signedData).Sign(signer, true, CAPICOM_ENCODING_TYPE.CAPICOM_ENCODE_BASE64);
+            String binSig = signedData.Sign(signer, true, CAPICOM_ENCODING_TYPE.CAPICOM_ENCODE_BASE64);
 
             // Compress the content
             String compressedContent = Compression.CompressData(signedData.Content);

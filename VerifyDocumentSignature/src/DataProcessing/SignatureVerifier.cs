@@ -391,7 +391,7 @@ namespace VerifyDocumentSignature.DataProcessing
                         signedData.Verify(signatureObject.Signature, true, CAPICOM_SIGNED_DATA_VERIFY_FLAG.CAPICOM_VERIFY_SIGNATURE_ONLY);
                         foreach (Signer s in signedData.Signers)
                         {
-                            signerCert = (Certificate)s.Certificate;
+                            signerCert = s.Certificate;
                             vrs = verifyPathAndRevocation(signerCert);
                             break;
                         }
