@@ -56,9 +56,7 @@ namespace GenerateDocumentSignature.DataProcessing
             // Closing flushes the writer into ms. ToArray still works on the closed MemoryStream,
             // but without the close the buffered XML would be missing.
             tw.Close();
-            byte[] bytes = ms.ToArray();
-            string base64 = Convert.ToBase64String(bytes);
-            return base64;
+            return Convert.ToBase64String(ms.ToArray());
         }// End of constructContent
 
         /// <summary>
@@ -79,12 +77,9 @@ namespace GenerateDocumentSignature.DataProcessing
             TextWriter signMemWriter = new StreamWriter(signMemStream);
             xmlSer.Serialize(signMemWriter, sigObject);
             signMemWriter.Close();
-            byte[] tmpSignObject = signMemStream.ToArray();
 
             // Finally compress it and send it on!
-            byte[] signObject = Compression.CompressData(tmpSignObject);
-
-            return signObject;
+            return Compression.CompressData(signMemStream.ToArray());
         }// End of constructSignatureObject
 
 
@@ -94,7 +89,6 @@ namespace GenerateDocumentSignature.DataProcessing
         /// </summary>
         public bool Verify(string signature)
         {
-            Signer signer = new Signer();
             SignedData data = new SignedData();
 
             SignatureObject sigObject = new SignatureObject();
@@ -162,9 +156,7 @@ namespace GenerateDocumentSignature.DataProcessing
             // The base64 text is decoded here and encoded again inside constructSignatureObject.
             byte[] bytessig = Convert.FromBase64String(signature);
 
-            byte[] signObject = constructSignatureObject(bytessig, data.Content);
-
-            return signObject;
+            return constructSignatureObject(bytessig, data.Content);
         }// End of Sign
     }
 }

@@ -29,8 +29,7 @@ namespace GenerateDocumentSignature.Email
         {
             // Gives the lowercase two-digit hex code of the character, so '?' gives "%3f" and '£'
             // (code 163) gives "%a3".
-            String returnStr = "%" + String.Format("{0:x2}", ((int)character));
-            return returnStr;
+            return "%" + String.Format("{0:x2}", ((int)character));
         }
 
         private static String cleanMessage(String message)
@@ -97,9 +96,7 @@ namespace GenerateDocumentSignature.Email
 
                 // This runs after the body has been escaped by hand, so characters that
                 // UrlPathEncode leaves alone are still encoded in the body.
-                String encodedUrl = HttpUtility.UrlPathEncode(buffer);
-
-                return encodedUrl;
+                return HttpUtility.UrlPathEncode(buffer);
             }
             catch (Exception e)
             {

@@ -87,11 +87,7 @@ namespace UtilsLibrary.DataProcessing
             serializer.Serialize(textWriter, content);
             textWriter.Close();
 
-            byte[] sigConVal = memStr.ToArray();
-
-            String ret = Convert.ToBase64String(sigConVal);
-
-            return ret;
+            return Convert.ToBase64String(memStr.ToArray());
         }
 
         /// <summary>
@@ -113,11 +109,7 @@ namespace UtilsLibrary.DataProcessing
             serializer.Serialize(textWriter, sigObject);
             textWriter.Close();
 
-            byte[] sigVal = memStr.ToArray();
-
-            String xml = Convert.ToBase64String(sigVal);
-
-            return xml;
+            return Convert.ToBase64String(memStr.ToArray());
         }
 
         /// <summary>
@@ -149,12 +141,8 @@ namespace UtilsLibrary.DataProcessing
             // Compress the content
             String compressedContent = Compression.CompressData(signedData.Content);
 
-            byte[] ASN1Sig = Convert.FromBase64String(binSig);
-
             // Now base64 it again (!) and store it
-            string xml = constructSignatureObject(binSig, compressedContent);
-
-            return xml;
+            return constructSignatureObject(binSig, compressedContent);
         }
 
         #endregion

@@ -55,7 +55,7 @@ namespace VerifyDocumentSignature.DataProcessing
                 sar = (SigContentDataObject)xs.Deserialize(reader);
                 reader.Close();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // If there was an error loading the file, then return null
                 return null;
@@ -90,7 +90,7 @@ namespace VerifyDocumentSignature.DataProcessing
                 sar = (SignatureObject)xs.Deserialize(reader);
                 reader.Close();
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // If there was an error loading the file, then return null
                 return null;
@@ -323,7 +323,6 @@ namespace VerifyDocumentSignature.DataProcessing
         /// <returns></returns>
         public bool Verify(byte[] signature)
         {
-            Signer signer = new Signer();
             SignedData signedData = new SignedData();
             SigContentDataObject sigContent = null;
             Certificate signerCert = null;
