@@ -99,9 +99,9 @@ namespace GenerateDocumentSignature.DataProcessing
                 byte[] bytes = Convert.FromBase64String(signature);
 
                 MemoryStream signMemStream = new MemoryStream(bytes);
-                XmlSerializer xmlSerCefDataObj = new XmlSerializer(typeof(SignatureObject));
+                XmlSerializer xmlSer = new XmlSerializer(typeof(SignatureObject));
                 TextReader signMemReader = new StreamReader(signMemStream);
-                sigObject = (SignatureObject)xmlSerCefDataObj.Deserialize(signMemReader);
+                sigObject = (SignatureObject)xmlSer.Deserialize(signMemReader);
                 signMemReader.Close();
             }
             catch (Exception)

@@ -72,8 +72,7 @@ namespace GenerateDocumentSignature.Policies
             RegistryKey policyKey = Registry.LocalMachine.OpenSubKey(policyEntry, true);
             if (policyKey == null)
             {
-                RegistryKey policiesKey = Registry.LocalMachine;
-                policyKey = policiesKey.CreateSubKey(policyEntry);
+                policyKey = Registry.LocalMachine.CreateSubKey(policyEntry);
             }
 
             // PolicySettings
@@ -168,8 +167,7 @@ namespace GenerateDocumentSignature.Policies
             RegistryKey policiesKey = Registry.LocalMachine.OpenSubKey(REGISTRY_ENTRY, true);
             if (policiesKey == null)
             {
-                RegistryKey p = Registry.LocalMachine;
-                policiesKey = p.CreateSubKey(REGISTRY_ENTRY);
+                policiesKey = Registry.LocalMachine.CreateSubKey(REGISTRY_ENTRY);
 
                 createDefaultPolicy(policiesKey);
             }
@@ -212,9 +210,7 @@ namespace GenerateDocumentSignature.Policies
             nextId = 0;
 
             // Each subkey name is a policy ID in decimal and must parse as an int.
-            string[] s = policiesKey.GetSubKeyNames();
-
-            foreach (string id in s)
+            foreach (string id in policiesKey.GetSubKeyNames())
             {
                 // Any failure while reading one subkey is swallowed: a non-numeric subkey name or
                 // a value of an unexpected kind drops that policy, and the loop carries on with
@@ -227,10 +223,10 @@ namespace GenerateDocumentSignature.Policies
                     var p = new Policy {ID = int.Parse(id)};
                     // A subkey with no Name value is skipped. It is not added to the list and does
                     // not raise nextId.
-                    var os = (string) policyKey.GetValue(NAME);
-                    if (os != null)
+                    var name = (string) policyKey.GetValue(NAME);
+                    if (name != null)
                     {
-                        p.Name = os;
+                        p.Name = name;
                     }
                     else
                     {
@@ -246,26 +242,26 @@ namespace GenerateDocumentSignature.Policies
 
 
                     // ImageSettings
-                    var s1 = (string) policyKey.GetValue(IMAGE_DATA);
-                    if (s1 != null)
+                    var imageData = (string) policyKey.GetValue(IMAGE_DATA);
+                    if (imageData != null)
                     {
 
-                        p.ImageSettings.Base64ImageData = s1;
+                        p.ImageSettings.Base64ImageData = imageData;
                     }
                     
 
-                    var s2 = (string) policyKey.GetValue(IMAGE_EXTENSION);
-                    if (s2 != null)
+                    var imageExtension = (string) policyKey.GetValue(IMAGE_EXTENSION);
+                    if (imageExtension != null)
                     {
-                        p.ImageSettings.Extension = s2;
+                        p.ImageSettings.Extension = imageExtension;
                     }
                     
 
                     // ApprovalSettings
-                    var s3 = (string) policyKey.GetValue(APPROVAL);
-                    if (s3 != null)
+                    var approval = (string) policyKey.GetValue(APPROVAL);
+                    if (approval != null)
                     {
-                        p.ApprovalSettings.ApprovalMessage = s3;
+                        p.ApprovalSettings.ApprovalMessage = approval;
                     }
                     else
                     {
@@ -275,140 +271,140 @@ namespace GenerateDocumentSignature.Policies
                     }
 
                     // Save Settings
-                    object value = policyKey.GetValue(SAVE_SAME_AS_ORIG);
+                    object saveSameAsOrig = policyKey.GetValue(SAVE_SAME_AS_ORIG);
                     // Flags are DWords, and only 1 reads as true. A missing value here means
                     // saving beside the original. For most later fields, a missing value leaves
                     // the Policy's own default in place.
-                    if (value != null)
+                    if (saveSameAsOrig != null)
                     {
-                        p.SaveSettings.SameLocAsOriginal = ((int) value == 1);
+                        p.SaveSettings.SameLocAsOriginal = ((int) saveSameAsOrig == 1);
                     }
                     else
                     {
                         p.SaveSettings.SameLocAsOriginal = true;
                     }
 
-                    var s4 = (string) policyKey.GetValue(SAVE_DIR);
-                    if (s4 != null)
+                    var saveDir = (string) policyKey.GetValue(SAVE_DIR);
+                    if (saveDir != null)
                     {
 
-                        p.SaveSettings.SaveFolder = s4;
+                        p.SaveSettings.SaveFolder = saveDir;
                     }
 
 
                     // Email Settings
-                    var value1 = policyKey.GetValue(EMAIL_AFTER_SIGN);
-                    if (value1 != null)
+                    var emailAfterSign = policyKey.GetValue(EMAIL_AFTER_SIGN);
+                    if (emailAfterSign != null)
                     {
-                        p.EmailSettings.EmailAfterSigning = ((int) value1 == 1);
+                        p.EmailSettings.EmailAfterSigning = ((int) emailAfterSign == 1);
                     }
                     else
                     {
                         p.EmailSettings.EmailAfterSigning = false;
                     }
 
-                    var s5 = (string) policyKey.GetValue(EMAIL_TO);
-                    if (s5 != null)
+                    var emailTo = (string) policyKey.GetValue(EMAIL_TO);
+                    if (emailTo != null)
                     {
 
-                        p.EmailSettings.Recipients = s5;
+                        p.EmailSettings.Recipients = emailTo;
                     }
                     
 
-                    var s6 = (string) policyKey.GetValue(EMAIL_CC);
-                    if (s6 != null)
+                    var emailCC = (string) policyKey.GetValue(EMAIL_CC);
+                    if (emailCC != null)
                     {
 
-                        p.EmailSettings.CCRecipients = s6;
+                        p.EmailSettings.CCRecipients = emailCC;
                     }
 
-                    var value2 = policyKey.GetValue(EMAIL_INCLUDE_LINK);
-                    if (value2 != null)
+                    var emailIncludeLink = policyKey.GetValue(EMAIL_INCLUDE_LINK);
+                    if (emailIncludeLink != null)
                     {
 
-                        p.EmailSettings.IncludeDownloadLink = ((int) value2 == 1);
+                        p.EmailSettings.IncludeDownloadLink = ((int) emailIncludeLink == 1);
                     }
                     
 
-                    var s7 = (string) policyKey.GetValue(EMAIL_DEFAULT_MSG);
-                    if (s7 != null)
+                    var emailDefaultMsg = (string) policyKey.GetValue(EMAIL_DEFAULT_MSG);
+                    if (emailDefaultMsg != null)
                     {
 
-                        p.EmailSettings.Message = s7;
+                        p.EmailSettings.Message = emailDefaultMsg;
                     }
                    
 
-                    var s8 = (string) policyKey.GetValue(EMAIL_SUBJECT);
-                    if (s8 != null)
+                    var emailSubject = (string) policyKey.GetValue(EMAIL_SUBJECT);
+                    if (emailSubject != null)
                     {
 
-                        p.EmailSettings.Subject = s8;
+                        p.EmailSettings.Subject = emailSubject;
                     }
 
 
-                    var value3 = policyKey.GetValue(EMAIL_DONT_SEND);
-                    if (value3 != null)
+                    var emailDontSend = policyKey.GetValue(EMAIL_DONT_SEND);
+                    if (emailDontSend != null)
                     {
 
-                        p.EmailSettings.DontSendJustOpenClient = ((int) value3 == 1);
+                        p.EmailSettings.DontSendJustOpenClient = ((int) emailDontSend == 1);
                     }
 
                     // MailServer Settings
 
-                    var s9 = (string) policyKey.GetValue(EMAIL_SERVER);
-                    if (s9 != null)
+                    var emailServer = (string) policyKey.GetValue(EMAIL_SERVER);
+                    if (emailServer != null)
                     {
 
-                        p.EmailSettings.MailServerSettings.MailServer = s9;
+                        p.EmailSettings.MailServerSettings.MailServer = emailServer;
                     }
                     
 
-                    var s10 = (string) policyKey.GetValue(EMAIL_SERVER_PORT);
-                    if (s10 != null)
+                    var emailServerPort = (string) policyKey.GetValue(EMAIL_SERVER_PORT);
+                    if (emailServerPort != null)
                     {
 
-                        p.EmailSettings.MailServerSettings.MailServerPort = s10;
+                        p.EmailSettings.MailServerSettings.MailServerPort = emailServerPort;
                     }
                    
 
-                    var s11 = (string) policyKey.GetValue(EMAIL_SERVER_USERNAME);
-                    if (s11 != null)
+                    var emailServerUsername = (string) policyKey.GetValue(EMAIL_SERVER_USERNAME);
+                    if (emailServerUsername != null)
                     {
 
-                        p.EmailSettings.MailServerSettings.Username = s11;
+                        p.EmailSettings.MailServerSettings.Username = emailServerUsername;
                     }
                    
-                    var s12 = (string) policyKey.GetValue(EMAIL_SERVER_PASSWORD);
-                    if (s12 != null)
+                    var emailServerPassword = (string) policyKey.GetValue(EMAIL_SERVER_PASSWORD);
+                    if (emailServerPassword != null)
                     {
 
                         // The stored password is the ciphertext written by savePolicy. Both sides
                         // must use the same KEY, or saved passwords cannot be read back.
-                        p.EmailSettings.MailServerSettings.Password = AES.Decrypt(s12, KEY);
+                        p.EmailSettings.MailServerSettings.Password = AES.Decrypt(emailServerPassword, KEY);
                     }
                    
 
-                    var value4 = policyKey.GetValue(EMAIL_SERVER_REQUIRES_AUTH);
-                    if (value4 != null)
+                    var emailServerRequiresAuth = policyKey.GetValue(EMAIL_SERVER_REQUIRES_AUTH);
+                    if (emailServerRequiresAuth != null)
                     {
 
-                        p.EmailSettings.MailServerSettings.MailServerRequiresAuthentication = ((int) value4 == 1);
+                        p.EmailSettings.MailServerSettings.MailServerRequiresAuthentication = ((int) emailServerRequiresAuth == 1);
                     }
                     
 
-                    var value5 = policyKey.GetValue(EMAIL_SERVER_USE_SSL);
-                    if (value5 != null)
+                    var emailServerUseSSL = policyKey.GetValue(EMAIL_SERVER_USE_SSL);
+                    if (emailServerUseSSL != null)
                     {
 
-                        p.EmailSettings.MailServerSettings.UseSSL = ((int) value5 == 1);
+                        p.EmailSettings.MailServerSettings.UseSSL = ((int) emailServerUseSSL == 1);
                     }
                     
 
-                    var s13 = (string) policyKey.GetValue(EMAIL_SERVER_SENDER_EMAIL);
-                    if (s13 != null)
+                    var senderEmail = (string) policyKey.GetValue(EMAIL_SERVER_SENDER_EMAIL);
+                    if (senderEmail != null)
                     {
 
-                        p.EmailSettings.MailServerSettings.SenderEmailAddress = s13;
+                        p.EmailSettings.MailServerSettings.SenderEmailAddress = senderEmail;
                     }
                     
 

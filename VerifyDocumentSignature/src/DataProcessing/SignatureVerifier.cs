@@ -42,7 +42,7 @@ namespace VerifyDocumentSignature.DataProcessing
 
         private SigContentDataObject deserialiseSignatureContent(string content)
         {
-            SigContentDataObject sar = new SigContentDataObject();
+            SigContentDataObject sigContent = new SigContentDataObject();
 
             try
             {
@@ -52,7 +52,7 @@ namespace VerifyDocumentSignature.DataProcessing
                 TextReader reader = new StreamReader(ms);
 
                 // Get the contents of the xml file
-                sar = (SigContentDataObject)xs.Deserialize(reader);
+                sigContent = (SigContentDataObject)xs.Deserialize(reader);
                 reader.Close();
             }
             catch (Exception)
@@ -63,7 +63,7 @@ namespace VerifyDocumentSignature.DataProcessing
             }
 
             // Everything went fine, return the object
-            return sar;
+            return sigContent;
 		}
 
         private SignatureObject deserialiseSignature(string compressedSignature)
@@ -77,7 +77,7 @@ namespace VerifyDocumentSignature.DataProcessing
             if (compressedSignature == null || compressedSignature.Length == 0)
                 return null;
 
-            SignatureObject sar = new SignatureObject();
+            SignatureObject sigObject = new SignatureObject();
 
             try
             {
@@ -87,7 +87,7 @@ namespace VerifyDocumentSignature.DataProcessing
                 TextReader reader = new StreamReader(ms);
 
                 // Get the contents of the xml file
-                sar = (SignatureObject)xs.Deserialize(reader);
+                sigObject = (SignatureObject)xs.Deserialize(reader);
                 reader.Close();
             }
             catch (Exception)
@@ -98,7 +98,7 @@ namespace VerifyDocumentSignature.DataProcessing
             }
 
             // Everything went fine, return the object
-            return sar;
+            return sigObject;
         }
 
         private VerifyResult[] getPathResults(X509Chain chain)

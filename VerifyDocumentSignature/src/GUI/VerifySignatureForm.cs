@@ -301,11 +301,11 @@ namespace VerifyDocumentSignature.GUI
                 isf.ShowDialog();
                 isf.Dispose();
             }
-            catch (Exception had_error)
+            catch (Exception ex)
             {
                 
            
-                MSLogger.WriteError("AnySign Verifier", "There was an error while trying to display the individual signature form", had_error);
+                MSLogger.WriteError("AnySign Verifier", "There was an error while trying to display the individual signature form", ex);
                 ResultForm.ShowDialog(ResultForm.ERROR, "Individual Signature Display Error", "There was an error while attempting to display the individual signature details.", true, false, VerifyDocumentSignature.Properties.Settings.Default.PanelColour);
             }
         }

@@ -117,7 +117,7 @@ namespace GenerateDocumentSignature.GUI.Options
             settingUp = false;
         }
 
-        private void advancedButton_Click(object sender, EventArgs e)
+        private void changeMailServerSettingsButton_Click(object sender, EventArgs e)
         {
             MailServerForm form = new MailServerForm();
             form.ServerSettings = settings.MailServerSettings;
@@ -413,7 +413,7 @@ namespace GenerateDocumentSignature.GUI.Options
             this.changeMailServerSettingsButton.TabIndex = 3;
             this.changeMailServerSettingsButton.Text = "Change Mail Server Settings...";
             this.changeMailServerSettingsButton.UseVisualStyleBackColor = true;
-            this.changeMailServerSettingsButton.Click += new EventHandler(this.advancedButton_Click);
+            this.changeMailServerSettingsButton.Click += new EventHandler(this.changeMailServerSettingsButton_Click);
             // 
             // serverNameLabel
             // 

@@ -181,7 +181,7 @@ namespace GenerateDocumentSignature.GUI.Populate
         }// End of setImageDataFromPolicy
 
         public static void setSaveLocationFromPolicy(Policy p, RadioButton sameAsOrigRadio,
-                                              RadioButton otherLocRadion, TextBox otherLocTextBox,
+                                              RadioButton otherLocRadio, TextBox otherLocTextBox,
                                               Button otherLocBrowseButton)
         {
             if (p == null)
@@ -201,7 +201,7 @@ namespace GenerateDocumentSignature.GUI.Populate
             {
                 otherLocTextBox.Enabled = true;
                 otherLocBrowseButton.Enabled = true;
-                otherLocRadion.Checked = true;
+                otherLocRadio.Checked = true;
             }
         }// End of setSaveLocationFromPolicy
 
