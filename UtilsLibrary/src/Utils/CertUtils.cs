@@ -191,7 +191,7 @@ namespace UtilsLibrary.Utils
                 foreach (byte b in data)
                 {
                    // Each byte becomes two uppercase hex digits, for example 10 becomes "0A".
-                   retVal += string.Format("{0:X2}", Convert.ToUInt32(b.ToString()));
+                   retVal += string.Format("{0:X2}", b);
                 }
 
                 return retVal;

@@ -175,7 +175,7 @@ namespace UtilsLibrary.Utils
             try
             {
                 string data = Encoding.ASCII.GetString(fileData);
-                byte[] decoded = Convert.FromBase64String(data);
+                Convert.FromBase64String(data);
                 return true;
             }
             catch (Exception)
