@@ -161,7 +161,7 @@ namespace GenerateDocumentSignature.GUI.Populate
 
         public static void setImageDataFromPolicy(Policy p, ImageProcessor imageProc,
                                                    System.Windows.Forms.PictureBox signPicBox,
-                                                   System.Windows.Forms.PictureBox largePicBox)
+                                                   PictureBoxCtrl.PictureBox largePicBox)
         {
             // A null picture box or a policy without image data leaves the displayed image
             // unchanged.
