@@ -331,10 +331,10 @@ namespace UtilsLibrary.Utils
         /// </summary>
         public static byte[] CleanData(byte[] fileData)
         {
-            if (DataIsBase64(StripOffRequestHeadersAndFooters(fileData)))
+            byte[] stripped = StripOffRequestHeadersAndFooters(fileData);
+            if (DataIsBase64(stripped))
             {
-                string str = Encoding.ASCII.GetString(fileData);
-                str = StripOffRequestHeadersAndFooters(str);
+                string str = Encoding.ASCII.GetString(stripped);
 
                 char[] chars = str.ToCharArray();
                 fileData = Convert.FromBase64CharArray(chars, 0, chars.Length);
