@@ -321,6 +321,7 @@ namespace Security.Tests
             Assert.Null(error);
             Assert.Contains("Subject: Signed contract", received);
             Assert.Contains(Path.GetFileName(file), received);
+            File.WriteAllText(file, "signed again");
             File.Delete(file);
         }
 

@@ -163,10 +163,10 @@ namespace GenerateDocumentSignature.Email
             }
             else
             {
+                // Set the email up and send it
+                System.Net.Mail.MailMessage myMail = new System.Net.Mail.MailMessage();
                 try
                 {
-                    // Set the email up and send it
-                    System.Net.Mail.MailMessage myMail = new System.Net.Mail.MailMessage();
                     // Settings may separate addresses with semicolons, but
                     // MailAddressCollection.Add expects commas.
                     String to = settings.Recipients.Replace(';', ',');
@@ -223,6 +223,11 @@ namespace GenerateDocumentSignature.Email
                 {
                     MSLogger.WriteError("AnySign", "There was an error emailing the signed file. ", e1);
                     return "There was an error sending the message: " + e1.Message + "\r\nEmail has not been sent.\r\nPlease send manually.";
+                }
+                finally
+                {
+                    // Closes the attached file, which stays open otherwise, sent or not
+                    myMail.Attachments.Dispose();
                 }
                 return null;
             }
